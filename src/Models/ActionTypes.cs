@@ -1,0 +1,7 @@
+namespace Cymetec.Support.Applications.ZendeDex.Models {
+  public enum ActionTypes {
+    DownloadStarted,
+    DownloadProgressPassed50,
+    DownloadEnded
+  }
+}
